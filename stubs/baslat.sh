@@ -26,5 +26,6 @@ until (echo > /dev/tcp/127.0.0.1/$PORT) 2> /dev/null; do sleep 0.5; done
 csharp -r:System.Data -e "var c = new System.Data.SqlClient.SqlConnection(\"$BAGLANTI\"); c.Open(); new System.Data.SqlClient.SqlCommand(System.IO.File.ReadAllText(\"src/ZZZ_MBTETIKETLERIMIZ.sql\"), c).ExecuteNonQuery();" > /dev/null
 
 pgrep -x cupsd > /dev/null || cupsd
+until lpstat -r > /dev/null 2>&1; do sleep 0.5; done
 lpadmin -p PDF -E -v cups-pdf:/ -P /usr/share/ppd/cups-pdf/CUPS-PDF_opt.ppd
 lpadmin -d PDF

@@ -131,7 +131,7 @@ namespace VallaRo
 
                 if (System.IO.File.Exists("barkod.jpg"))
                     System.IO.File.Delete("barkod.jpg");
-                newsize.Save("bakod.jpg");
+                newsize.Save("barkod.jpg");
             }
             catch
             {
@@ -222,7 +222,7 @@ namespace VallaRo
             {
                 PrintDocument pd = new PrintDocument();
                 // Landscape orientation is set so the 850-wide label fits across the page.
-                pd.PrinterSettings.DefaultPageSettings.Landscape = true;
+                pd.DefaultPageSettings.Landscape = true;
                 pd.PrintPage += new PrintPageEventHandler(printDocument1_PrintPage);
                 pd.Print();
             }
@@ -235,8 +235,7 @@ namespace VallaRo
         }
 
         /// <summary>
-        /// Resets the static label fields so the next form does not show this label's data. MIKTAR,
-        /// BIRIM1KODU, STOKYABANCIISMI and STOKKISAISMI are not reset here and keep their values.
+        /// Resets the static label fields so the next form does not show this label's data.
         /// </summary>
         public void temizle()
         {
@@ -246,8 +245,12 @@ namespace VallaRo
             Islemler.ISEMRINO = "";
             Islemler.STOKKODU = "";
             Islemler.STOKADI = "";
+            Islemler.BIRIM1KODU = "";
+            Islemler.STOKYABANCIISMI = "";
+            Islemler.STOKKISAISMI = "";
             Islemler.PARTIKODU = "";
             Islemler.LOTNO = 0;
+            Islemler.MIKTAR = 0;
             Islemler.MUSTERIKODU = "";
             Islemler.UNVAN = "";
             Islemler.AMBALAJSEKLI = "";

@@ -1,4 +1,8 @@
 using System;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Text.RegularExpressions;
 using System.Drawing;
 using System.Windows.Forms;
 using VallaRo;
@@ -36,13 +40,13 @@ namespace VallaRo.Tests
         {
             frmBarcode.ID = EtiketKaydet();
             new frmBarcode().temizle();
-            Islemler.MIKTAR = 0f;
-            Islemler.BIRIM1KODU = "";
+            File.Delete("barkod.jpg");
             frmBarcode form = new frmBarcode();
             form.Show();
             Assert.Equal(new object[] { "ŞİŞE KAPAĞI ığüşöç", "01012031000009S", 1, 100f, "50", "KOLİ" },
                 new object[] { Islemler.STOKADI, Islemler.PARTIKODU, Islemler.LOTNO, Islemler.MIKTAR, Islemler.KUTUMIKTARI, Islemler.BIRIM1KODU });
             Assert.Equal(new Size(850, 450), Alan<PictureBox>(form, "pictureBoxBuyukEtiket").Image.Size);
+            Assert.True(File.Exists("barkod.jpg"));
             form.Close();
         }
 
@@ -76,13 +80,19 @@ namespace VallaRo.Tests
             frmBarcode.ID = EtiketKaydet();
             frmBarcode form = new frmBarcode();
             form.Show();
-            int onceki = Pdfler().Length;
+            string[] onceki = Pdfler();
             frmGiris.yazdirmaAcikmi = "HAYIR";
             form.btnYazdir_Click(form, EventArgs.Empty);
             frmGiris.yazdirmaAcikmi = Islemler.CEVAPLAR.EVET.ToString();
             form.btnYazdir_Click(form, EventArgs.Empty);
-            Assert.Equal(1, YeniPdfSayisi(onceki, 1));
+            string[] yeni = YeniPdfler(onceki, 1);
+            Assert.Single(yeni);
             form.Close();
+
+            // The page is landscape, wider than high, so the 850-pixel label fits on it.
+            Process pdfinfo = Process.Start(new ProcessStartInfo("pdfinfo", "\"" + yeni[0] + "\"") { RedirectStandardOutput = true, UseShellExecute = false });
+            Match boyut = Regex.Match(pdfinfo.StandardOutput.ReadToEnd(), @"Page size:\s+([\d.]+) x ([\d.]+)");
+            Assert.True(double.Parse(boyut.Groups[1].Value, CultureInfo.InvariantCulture) > double.Parse(boyut.Groups[2].Value, CultureInfo.InvariantCulture), boyut.Value);
         }
 
         [Fact]
@@ -92,8 +102,9 @@ namespace VallaRo.Tests
             frmBarcode form = new frmBarcode();
             form.Show();
             Cagir(form, "btnCikis_Click", form, EventArgs.Empty);
-            Assert.Equal(new object[] { 0, "", "", "", 0 },
-                new object[] { Islemler.ID, Islemler.STOKKODU, Islemler.PARTIKODU, Islemler.BARKOD, Islemler.LOTNO });
+            Assert.Equal(new object[] { 0, "", "", "", 0, 0f, "", "", "" },
+                new object[] { Islemler.ID, Islemler.STOKKODU, Islemler.PARTIKODU, Islemler.BARKOD, Islemler.LOTNO,
+                    Islemler.MIKTAR, Islemler.BIRIM1KODU, Islemler.STOKYABANCIISMI, Islemler.STOKKISAISMI });
         }
     }
 }

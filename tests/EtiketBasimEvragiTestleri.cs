@@ -20,9 +20,9 @@ namespace VallaRo.Tests
             evrak.Show();
             Assert.Equal(2, Alan<ListView>(evrak, "lvListe").Items.Count);
 
-            int onceki = Pdfler().Length;
+            string[] onceki = Pdfler();
             Cagir(evrak, "btnYazdir_Click", evrak, EventArgs.Empty);
-            Assert.Equal(2, YeniPdfSayisi(onceki, 2));
+            Assert.Equal(2, YeniPdfler(onceki, 2).Length);
             evrak.Close();
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using VallaRo;
@@ -62,16 +63,17 @@ namespace VallaRo.Tests
         }
 
         /// <summary>
-        /// Waits until the printer has made the expected number of new PDFs, or 60 seconds.
+        /// Waits until the printer has made the expected number of PDFs beside those it had
+        /// before, or 60 seconds, and returns the new ones.
         /// </summary>
-        public static int YeniPdfSayisi(int onceki, int beklenen)
+        public static string[] YeniPdfler(string[] onceki, int beklenen)
         {
-            for (int i = 0; i < 120 && Pdfler().Length < onceki + beklenen; i++)
+            for (int i = 0; i < 120 && Pdfler().Length < onceki.Length + beklenen; i++)
             {
                 Thread.Sleep(500);
             }
             Thread.Sleep(1500);
-            return Pdfler().Length - onceki;
+            return Pdfler().Except(onceki).ToArray();
         }
     }
 }

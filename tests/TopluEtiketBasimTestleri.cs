@@ -34,6 +34,13 @@ namespace VallaRo.Tests
             List<string> satirlar = Alan<ListView>(evrak, "lvListe").Items.Cast<ListViewItem>()
                 .Select(item => string.Join("|", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Select(s => s.Text))).ToList();
             evrak.Invoke(new Action(evrak.Close));
+            // The run closes the main window from its own thread; this thread handles that message.
+            for (int i = 0; i < 100 && !form.IsDisposed; i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            Assert.True(form.IsDisposed);
             return satirlar;
         }
 

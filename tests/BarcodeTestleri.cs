@@ -11,7 +11,7 @@ using static VallaRo.Tests.Yardimci;
 
 namespace VallaRo.Tests
 {
-    public class BarcodeTestleri
+    public class BarcodeTestleri : FormTesti
     {
         /// <summary>
         /// Saves a label of C300 as the bulk run does and returns its ID.

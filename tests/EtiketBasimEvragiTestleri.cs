@@ -6,7 +6,7 @@ using static VallaRo.Tests.Yardimci;
 
 namespace VallaRo.Tests
 {
-    public class EtiketBasimEvragiTestleri
+    public class EtiketBasimEvragiTestleri : FormTesti
     {
         [Fact]
         public void Yazdir_EvraktakiHerEtiketIcinBirSayfaBasar()

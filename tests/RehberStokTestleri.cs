@@ -7,7 +7,7 @@ using static VallaRo.Tests.Yardimci;
 
 namespace VallaRo.Tests
 {
-    public class RehberStokTestleri
+    public class RehberStokTestleri : FormTesti
     {
         private static string[] Ara(frmRehberStok rehber, string kutu, string metin)
         {

@@ -9,7 +9,7 @@ using static VallaRo.Tests.Yardimci;
 
 namespace VallaRo.Tests
 {
-    public class TopluEtiketBasimTestleri
+    public class TopluEtiketBasimTestleri : FormTesti
     {
         /// <summary>
         /// The bulk run as a user makes it: series (left with Tab), warehouse, date, "Oluştur".

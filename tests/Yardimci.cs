@@ -14,6 +14,19 @@ using Xunit;
 namespace VallaRo.Tests
 {
     /// <summary>
+    /// The forms leave fonts, brushes and bitmaps to the finalizer. Under Mono, libgdiplus can crash
+    /// when the finalizer thread frees them while a form draws, so each test starts with them freed.
+    /// </summary>
+    public abstract class FormTesti
+    {
+        protected FormTesti()
+        {
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+        }
+    }
+
+    /// <summary>
     /// Reaches the forms' private controls and handlers as the program's own events do, reads the
     /// stand-in database, and counts the PDF printer's pages.
     /// </summary>
@@ -26,7 +39,7 @@ namespace VallaRo.Tests
 
         public static void Cagir(object form, string ad, params object[] parametreler)
         {
-            form.GetType().GetMethod(ad, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).Invoke(form, parametreler);
+            form.GetType().GetMethod(ad, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, parametreler);
         }
 
         /// <summary>

@@ -35,10 +35,9 @@ namespace VallaRo
             if ((this.txtEvrakSeri.Text != "") && (this.cmbDepolar.Text != ""))
             {
                 this.lblMesaj.Text = "Lütfen Bekleyiniz";
-                // Turns off the cross-thread check for the whole application, so etiketKaydet can
-                // read the controls and write lblMesaj from the worker thread without raising
-                // InvalidOperationException.
-                Control.CheckForIllegalCrossThreadCalls = false;
+                // The button stays off while the run goes on, so a second click cannot start
+                // another run beside it. etiketKaydet reaches the controls through arayuzde.
+                this.btnEkle.Enabled = false;
                 new Thread(new ThreadStart(this.etiketKaydet)).Start();
             }
         }
@@ -56,7 +55,7 @@ namespace VallaRo
             {
                 connection.Open();
                 SqlCommand command = new SqlCommand(sorgu, connection);
-                command.Parameters.AddWithValue("@depNo", this.cmbDepolar.Text);
+                command.Parameters.AddWithValue("@depNo", this.arayuzde(() => this.cmbDepolar.Text));
                 SqlDataReader reader = command.ExecuteReader();
                 string partiKodu = "";
                 int etiketSayisi = 1;
@@ -64,7 +63,7 @@ namespace VallaRo
                 {
                     int lotNo = 0;
                     string detayTakip = reader["sto_detay_takip"].ToString();
-                    string tarihOnEk = string.Format("{0:ddMMyyyy}", this.dateTimePicker1.Value);
+                    string tarihOnEk = string.Format("{0:ddMMyyyy}", this.arayuzde(() => this.dateTimePicker1.Value));
                     // Batch code is the ddMMyyyy date of the picker, then "000000" plus the next
                     // PARTILOT record number, then "S". PadLeft(6) never changes the string, since
                     // it already has at least six characters. Record number 42 gives the date
@@ -107,18 +106,18 @@ namespace VallaRo
                         partiKodu = "";
                         lotNo = 0;
                     }
-                    Islemler.EVRAKSERI = this.txtEvrakSeri.Text;
+                    Islemler.EVRAKSERI = this.arayuzde(() => this.txtEvrakSeri.Text);
                     // Throws FormatException if the number box is empty or not numeric. The catch
-                    // below then ends the run quietly, and labels saved for earlier rows stay
-                    // saved.
-                    Islemler.EVRAKSIRA = int.Parse(this.txtEvrakSira.Text);
+                    // below then ends the run and shows the error, and labels saved for earlier
+                    // rows stay saved.
+                    Islemler.EVRAKSIRA = int.Parse(this.arayuzde(() => this.txtEvrakSira.Text));
                     Islemler.MUSTERIKODU = "";
                     Islemler.UNVAN = "";
                     Islemler.STOKKODU = reader["sto_kod"].ToString();
                     Islemler.STOKADI = reader["sto_isim"].ToString();
                     Islemler.STOKYABANCIISMI = this.Islemler.degerBosIse(reader["sto_yabanci_isim"].ToString(), " ");
                     Islemler.STOKKISAISMI = this.Islemler.degerBosIse(reader["sto_kisa_ismi"].ToString(), " ");
-                    Islemler.DEPOKODU = this.cmbDepolar.Text;
+                    Islemler.DEPOKODU = this.arayuzde(() => this.cmbDepolar.Text);
                     Islemler.ISEMRINO = "";
                     string kutuMiktari = "";
                     string ambalajSekli = "ORIJINAL";
@@ -175,27 +174,44 @@ namespace VallaRo
                     string barkod = string.Concat(barkodParcalari);
                     Islemler.BARKOD = barkod;
                     this.Islemler.etiketKaydet();
-                    this.lblMesaj.Text = "Hazırlanan Etiket : " + etiketSayisi.ToString() + ". BARKOD: " + barkod;
+                    this.arayuzde(() => this.lblMesaj.Text = "Hazırlanan Etiket : " + etiketSayisi.ToString() + ". BARKOD: " + barkod);
                     etiketSayisi += 1;
                 }
                 reader.Close();
                 connection.Close();
                 // The counter starts at 1 and is bumped after each save, so the saved count is one
                 // less.
-                this.lblMesaj.Text = (etiketSayisi - 1).ToString() + " Etiket Kayıt edildi";
-                string evrakSeri = this.txtEvrakSeri.Text;
-                string evrakSira = this.txtEvrakSira.Text;
+                this.arayuzde(() => this.lblMesaj.Text = (etiketSayisi - 1).ToString() + " Etiket Kayıt edildi");
+                string evrakSeri = this.arayuzde(() => this.txtEvrakSeri.Text);
+                string evrakSira = this.arayuzde(() => this.txtEvrakSira.Text);
                 // The static fields must be set before the document form is constructed and shown.
                 frmEtiketBasimEvragi.gelenEvrakSeri = evrakSeri;
                 frmEtiketBasimEvragi.gelenEvrakSira = evrakSira;
-                frmEtiketBasimEvragi evrak = new frmEtiketBasimEvragi();
-                evrak.ShowDialog();
-                base.Close();
+                // The document form is made and shown, and this form closed, on this form's own thread.
+                frmEtiketBasimEvragi evrak = this.arayuzde(() => new frmEtiketBasimEvragi());
+                this.arayuzde(() => evrak.ShowDialog());
+                base.Invoke(new MethodInvoker(base.Close));
             }
-            catch
+            catch (Exception hata)
             {
                 connection.Close();
+                // Shows the error and lets the button start another run, unless the form was
+                // closed meanwhile.
+                if (!base.IsDisposed)
+                {
+                    this.arayuzde(() => this.lblMesaj.Text = "Hata: " + hata.Message);
+                    this.arayuzde(() => this.btnEkle.Enabled = true);
+                }
             }
+        }
+
+        /// <summary>
+        /// Runs a read or a change of the form's controls on the form's own thread, for the worker
+        /// thread of etiketKaydet.
+        /// </summary>
+        private T arayuzde<T>(Func<T> islem)
+        {
+            return (T)base.Invoke(islem);
         }
 
         private void frmTopluEtiketBasim_Load(object sender, EventArgs e)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -12,34 +13,49 @@ namespace VallaRo.Tests
     public class TopluEtiketBasimTestleri : FormTesti
     {
         /// <summary>
-        /// The bulk run as a user makes it: series (left with Tab), warehouse, date, "Oluştur".
-        /// Returns the rows of the label document that the run opens, then closes it.
+        /// The bulk run as a user makes it: series (left with Tab), warehouse, date, and a hurried
+        /// double click on "Oluştur". Returns the rows of the label document that the run opens,
+        /// then closes it.
         /// </summary>
         internal static List<string> Olustur(string seri, string depo, DateTime tarih)
         {
+            Control.CheckForIllegalCrossThreadCalls = true;
             frmTopluEtiketBasim form = new frmTopluEtiketBasim();
             form.Show();
             Alan<TextBox>(form, "txtEvrakSeri").Text = seri;
             Cagir(form, "txtEvrakSeri_Leave", form, EventArgs.Empty);
             Alan<ComboBox>(form, "cmbDepolar").SelectedItem = depo;
             Alan<DateTimePicker>(form, "dateTimePicker1").Value = tarih;
-            Cagir(form, "btnEkle_Click", form, EventArgs.Empty);
-            frmEtiketBasimEvragi evrak = null;
-            for (int i = 0; i < 120 && evrak == null; i++)
+            List<string> satirlar = null;
+            bool baskaIsParcacigi = true;
+            System.Windows.Forms.Timer zamanlayici = new System.Windows.Forms.Timer { Interval = 250 };
+            zamanlayici.Tick += delegate
             {
-                Thread.Sleep(250);
-                evrak = Application.OpenForms.OfType<frmEtiketBasimEvragi>().FirstOrDefault();
-            }
-            Assert.NotNull(evrak);
-            List<string> satirlar = Alan<ListView>(evrak, "lvListe").Items.Cast<ListViewItem>()
-                .Select(item => string.Join("|", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Select(s => s.Text))).ToList();
-            evrak.Invoke(new Action(evrak.Close));
-            // The run closes the main window from its own thread; this thread handles that message.
-            for (int i = 0; i < 100 && !form.IsDisposed; i++)
+                foreach (frmEtiketBasimEvragi evrak in Application.OpenForms.OfType<frmEtiketBasimEvragi>().Where(f => f.Visible).ToList())
+                {
+                    if (satirlar == null)
+                    {
+                        baskaIsParcacigi = evrak.InvokeRequired;
+                        satirlar = Alan<ListView>(evrak, "lvListe").Items.Cast<ListViewItem>()
+                            .Select(item => string.Join("|", item.SubItems.Cast<ListViewItem.ListViewSubItem>().Skip(1).Select(s => s.Text))).ToList();
+                    }
+                    evrak.Invoke(new Action(evrak.Close));
+                }
+            };
+            zamanlayici.Start();
+            Alan<Button>(form, "btnEkle").PerformClick();
+            Alan<Button>(form, "btnEkle").PerformClick();
+            for (int i = 0; i < 600 && !form.IsDisposed; i++)
             {
                 Application.DoEvents();
                 Thread.Sleep(50);
             }
+            zamanlayici.Dispose();
+            Assert.NotNull(satirlar);
+            // The document is shown, and the main window closed, on the main window's own thread,
+            // with the cross-thread check left on.
+            Assert.False(baskaIsParcacigi);
+            Assert.True(Control.CheckForIllegalCrossThreadCalls);
             Assert.True(form.IsDisposed);
             return satirlar;
         }
@@ -88,7 +104,7 @@ namespace VallaRo.Tests
         }
 
         [Fact]
-        public void Olustur_SeriVeDepoOlmadanCalismaz()
+        public void Olustur_EksikBilgideCalismazHatayiGosterir()
         {
             frmTopluEtiketBasim form = new frmTopluEtiketBasim();
             form.Show();
@@ -103,6 +119,26 @@ namespace VallaRo.Tests
             Cagir(form, "txtEvrakSeri_Leave", form, EventArgs.Empty);
             Cagir(form, "btnEkle_Click", form, EventArgs.Empty);
             Assert.Equal(ilkMesaj, mesaj.Text);
+
+            // With the database out of reach the run stops, shows the error and can be started again.
+            string baglanti = frmGiris.connString;
+            frmGiris.connString = new SqlConnectionStringBuilder(baglanti) { DataSource = "127.0.0.1,1", ConnectTimeout = 2 }.ConnectionString;
+            try
+            {
+                Alan<ComboBox>(form, "cmbDepolar").SelectedItem = "1";
+                Cagir(form, "btnEkle_Click", form, EventArgs.Empty);
+                for (int i = 0; i < 400 && mesaj.Text == "Lütfen Bekleyiniz"; i++)
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(50);
+                }
+            }
+            finally
+            {
+                frmGiris.connString = baglanti;
+            }
+            Assert.StartsWith("Hata: ", mesaj.Text);
+            Assert.True(Alan<Button>(form, "btnEkle").Enabled);
             form.Close();
         }
     }

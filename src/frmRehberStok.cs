@@ -33,7 +33,8 @@ namespace VallaRo
 
         /// <summary>
         /// KeyPreview lets the form see keys before the focused control. Escape closes without
-        /// touching donusTextBox. Return also moves focus on with a Tab.
+        /// touching donusTextBox. Return also moves focus on, as Tab does, at once: the box's own
+        /// handler runs after this, so the focus that its search gives the result list stays.
         /// </summary>
         private void frmRehberStok_KeyDown(object sender, KeyEventArgs e)
         {
@@ -43,7 +44,7 @@ namespace VallaRo
             }
             if (e.KeyCode == Keys.Return)
             {
-                SendKeys.Send("{TAB}");
+                base.SelectNextControl(base.ActiveControl, true, true, true, true);
             }
         }
 
@@ -231,9 +232,10 @@ namespace VallaRo
                     this.txtStokAdi.Focus();
                 }
             }
-            catch
+            catch (Exception hata)
             {
                 connection.Close();
+                MessageBox.Show(hata.Message);
             }
         }
 

@@ -50,47 +50,52 @@ namespace VallaRo
                 SqlCommand myCommand = new SqlCommand(sql, myConnect);
                 myCommand.Parameters.AddWithValue("@ID", ID);
                 SqlDataReader reader = myCommand.ExecuteReader();
-                if (reader.Read())
+                try
                 {
-                    #region MyRegion
+                    if (reader.Read())
+                    {
+                        #region MyRegion
 
-                    // Int32.Parse, and float.Parse on MIKTAR, throw on a non-numeric or NULL
-                    // column. Load has no catch, so a bad row stops the form from loading.
-                    Islemler.ID = Int32.Parse(ID);
-                    Islemler.EVRAKSERI = reader["EVRAKSERI"].ToString();
-                    Islemler.EVRAKSIRA = Int32.Parse(reader["EVRAKSIRA"].ToString());
-                    Islemler.ISEMRINO = reader["ISEMRINO"].ToString();
-                    Islemler.STOKKODU = reader["STOKKODU"].ToString();
-                    Islemler.STOKADI = reader["STOKADI"].ToString();
-                    // Unit name comes from the STOKLAR table, not the label row. Single quotes are
-                    // doubled because the code is spliced into the WHERE text.
-                    Islemler.BIRIM1KODU = islemler.kolonOku("sto_birim1_ad", "STOKLAR", " WHERE sto_kod='" + reader["STOKKODU"].ToString().Replace("'", "''") + "'");
-                    Islemler.STOKYABANCIISMI = reader["STOKYABANCIISMI"].ToString();
-                    Islemler.STOKKISAISMI = reader["STOKKISAISMI"].ToString();
-                    Islemler.PARTIKODU = reader["PARTIKODU"].ToString();
-                    Islemler.LOTNO = Int32.Parse(reader["LOTNO"].ToString());
-                    Islemler.MIKTAR = float.Parse(reader["MIKTAR"].ToString());
-                    Islemler.MUSTERIKODU = reader["MUSTERIKODU"].ToString();
-                    Islemler.UNVAN = reader["UNVAN"].ToString();
-                    Islemler.AMBALAJSEKLI = reader["AMBALAJSEKLI"].ToString();
-                    Islemler.BARKOD = reader["BARKOD"].ToString();
-                    Islemler.MARKAKODU = reader["MARKAKODU"].ToString();
-                    Islemler.KUTUMIKTARI = reader["KUTUMIKTARI"].ToString();
-                    Islemler.OZELKOD3 = reader["OZELKOD3"].ToString();
-                    Islemler.OZELKOD4 = reader["OZELKOD4"].ToString();
-                    Islemler.OZELKOD5 = reader["OZELKOD5"].ToString();
-                    Islemler.OZELKOD6 = reader["OZELKOD6"].ToString();
-                    Islemler.OZELKOD7 = reader["OZELKOD7"].ToString();
-                    Islemler.OZELKOD8 = reader["OZELKOD8"].ToString();
-                    Islemler.OZELKOD9 = reader["OZELKOD9"].ToString();
-                    Islemler.OZELKOD10 = reader["OZELKOD10"].ToString();
+                        // Int32.Parse, and float.Parse on MIKTAR, throw on a non-numeric or NULL
+                        // column. Load has no catch, so a bad row stops the form from loading.
+                        Islemler.ID = Int32.Parse(ID);
+                        Islemler.EVRAKSERI = reader["EVRAKSERI"].ToString();
+                        Islemler.EVRAKSIRA = Int32.Parse(reader["EVRAKSIRA"].ToString());
+                        Islemler.ISEMRINO = reader["ISEMRINO"].ToString();
+                        Islemler.STOKKODU = reader["STOKKODU"].ToString();
+                        Islemler.STOKADI = reader["STOKADI"].ToString();
+                        // Unit name comes from the STOKLAR table, not the label row. Single quotes are
+                        // doubled because the code is spliced into the WHERE text.
+                        Islemler.BIRIM1KODU = islemler.kolonOku("sto_birim1_ad", "STOKLAR", " WHERE sto_kod='" + reader["STOKKODU"].ToString().Replace("'", "''") + "'");
+                        Islemler.STOKYABANCIISMI = reader["STOKYABANCIISMI"].ToString();
+                        Islemler.STOKKISAISMI = reader["STOKKISAISMI"].ToString();
+                        Islemler.PARTIKODU = reader["PARTIKODU"].ToString();
+                        Islemler.LOTNO = Int32.Parse(reader["LOTNO"].ToString());
+                        Islemler.MIKTAR = float.Parse(reader["MIKTAR"].ToString());
+                        Islemler.MUSTERIKODU = reader["MUSTERIKODU"].ToString();
+                        Islemler.UNVAN = reader["UNVAN"].ToString();
+                        Islemler.AMBALAJSEKLI = reader["AMBALAJSEKLI"].ToString();
+                        Islemler.BARKOD = reader["BARKOD"].ToString();
+                        Islemler.MARKAKODU = reader["MARKAKODU"].ToString();
+                        Islemler.KUTUMIKTARI = reader["KUTUMIKTARI"].ToString();
+                        Islemler.OZELKOD3 = reader["OZELKOD3"].ToString();
+                        Islemler.OZELKOD4 = reader["OZELKOD4"].ToString();
+                        Islemler.OZELKOD5 = reader["OZELKOD5"].ToString();
+                        Islemler.OZELKOD6 = reader["OZELKOD6"].ToString();
+                        Islemler.OZELKOD7 = reader["OZELKOD7"].ToString();
+                        Islemler.OZELKOD8 = reader["OZELKOD8"].ToString();
+                        Islemler.OZELKOD9 = reader["OZELKOD9"].ToString();
+                        Islemler.OZELKOD10 = reader["OZELKOD10"].ToString();
 
-                    #endregion
+                        #endregion
+                    }
                 }
-                // The reader and connection are closed only on this path. An exception above
-                // leaves both open.
-                reader.Close();
-                myConnect.Close();
+                finally
+                {
+                    // The reader and connection are closed also when a parse above throws.
+                    reader.Close();
+                    myConnect.Close();
+                }
             }
 
             pictureBoxBuyukEtiket.Width = etiketEn;
@@ -114,6 +119,7 @@ namespace VallaRo
                 pictureOnizleme.Location = new Point(0, 0);
                 pictureOnizleme.Size = new Size(etiketEn, etiketBoy);
                 pictureOnizleme.Visible = true;
+                System.Drawing.Image eskiOnizleme = pictureOnizleme.Image;
                 pictureOnizleme.Image = (System.Drawing.Image)barkodEtiketiOlustur("Arial", 9, Color.White, Color.Black, etiketEn, etiketBoy);
                 pictureBoxBuyukEtiket.Visible = true;
                 pictureBoxBuyukEtiket.Location = new Point(0, 0);
@@ -127,7 +133,15 @@ namespace VallaRo
                 Bitmap newsize = new Bitmap(etiketEn, etiketBoy);
                 Graphics d = Graphics.FromImage(newsize);
                 d.DrawImageUnscaled(b, 0, 0);
+                d.Dispose();
+                b.Dispose();
+                System.Drawing.Image eskiEtiket = pictureBoxBuyukEtiket.Image;
                 pictureBoxBuyukEtiket.Image = (System.Drawing.Image)newsize;
+                // The images that the new ones replace are freed now, not left to the finalizer.
+                if (eskiOnizleme != null)
+                    eskiOnizleme.Dispose();
+                if (eskiEtiket != null)
+                    eskiEtiket.Dispose();
 
                 if (System.IO.File.Exists("barkod.jpg"))
                     System.IO.File.Delete("barkod.jpg");
@@ -192,6 +206,8 @@ namespace VallaRo
 
                 graph.Flush();
                 ft.Dispose();
+                ft2.Dispose();
+                ft3.Dispose();
                 graph.Dispose();
             }
             return bmp;
@@ -208,7 +224,7 @@ namespace VallaRo
         public void btnYazdir_Click(object sender, EventArgs e)
         {
             // The button is disabled while printing so a second click cannot start a duplicate
-            // job. Print is synchronous, so the button comes back afterwards.
+            // job. Print is synchronous, so the button comes back afterwards, also when it fails.
             btnYazdir.Enabled = false;
             QRCODEDATA = QRCODEDATA + ";" + Islemler.BARKOD;
 
@@ -216,17 +232,25 @@ namespace VallaRo
             pictureBoxBuyukEtiket.Height = etiketBoy;
 
             barkodOnIzleme();
-            // Printing happens only when the global print setting equals the EVET answer and the
-            // static flag allows it. Otherwise the click only refreshes the preview.
-            if (frmGiris.yazdirmaAcikmi == Islemler.CEVAPLAR.EVET.ToString() && etiketyazdirilsinmi == true)
+            try
             {
-                PrintDocument pd = new PrintDocument();
-                // Landscape orientation is set so the 850-wide label fits across the page.
-                pd.DefaultPageSettings.Landscape = true;
-                pd.PrintPage += new PrintPageEventHandler(printDocument1_PrintPage);
-                pd.Print();
+                // Printing happens only when the global print setting equals the EVET answer and
+                // the static flag allows it. Otherwise the click only refreshes the preview.
+                if (frmGiris.yazdirmaAcikmi == Islemler.CEVAPLAR.EVET.ToString() && etiketyazdirilsinmi == true)
+                {
+                    using (PrintDocument pd = new PrintDocument())
+                    {
+                        // Landscape orientation is set so the 850-wide label fits across the page.
+                        pd.DefaultPageSettings.Landscape = true;
+                        pd.PrintPage += new PrintPageEventHandler(printDocument1_PrintPage);
+                        pd.Print();
+                    }
+                }
             }
-            btnYazdir.Enabled = true;
+            finally
+            {
+                btnYazdir.Enabled = true;
+            }
         }
 
         public void frmBarcode_FormClosed(object sender, FormClosedEventArgs e)

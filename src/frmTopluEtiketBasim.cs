@@ -64,12 +64,11 @@ namespace VallaRo
                     int lotNo = 0;
                     string detayTakip = reader["sto_detay_takip"].ToString();
                     string tarihOnEk = string.Format("{0:ddMMyyyy}", this.arayuzde(() => this.dateTimePicker1.Value));
-                    // Batch code is the ddMMyyyy date of the picker, then "000000" plus the next
-                    // PARTILOT record number, then "S". PadLeft(6) never changes the string, since
-                    // it already has at least six characters. Record number 42 gives the date
-                    // followed by "00000042S". An empty PARTILOT gives the date followed by
+                    // Batch code is the ddMMyyyy date of the picker, then the next PARTILOT record
+                    // number padded to six digits, then "S". Record number 42 gives the date
+                    // followed by "000042S". An empty PARTILOT gives the date followed by
                     // "000000S".
-                    partiKodu = tarihOnEk + ("000000" + this.PartiLotBulID()).PadLeft(6, '0') + "S";
+                    partiKodu = tarihOnEk + this.PartiLotBulID().PadLeft(6, '0') + "S";
                     if (detayTakip == "0")
                     {
                         partiKodu = "";

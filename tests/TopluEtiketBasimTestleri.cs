@@ -121,13 +121,14 @@ namespace VallaRo.Tests
             Assert.Equal(ilkMesaj, mesaj.Text);
 
             // With the database out of reach the run stops, shows the error and can be started again.
+            // The wait ends when the button comes back, the last step of the error path.
             string baglanti = frmGiris.connString;
             frmGiris.connString = new SqlConnectionStringBuilder(baglanti) { DataSource = "127.0.0.1,1", ConnectTimeout = 2 }.ConnectionString;
             try
             {
                 Alan<ComboBox>(form, "cmbDepolar").SelectedItem = "1";
                 Cagir(form, "btnEkle_Click", form, EventArgs.Empty);
-                for (int i = 0; i < 400 && mesaj.Text == "Lütfen Bekleyiniz"; i++)
+                for (int i = 0; i < 400 && !Alan<Button>(form, "btnEkle").Enabled; i++)
                 {
                     Application.DoEvents();
                     Thread.Sleep(50);

@@ -1,19 +1,9 @@
 using System;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Drawing.Printing;
-using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Views.Grid;
 using System.Data.SqlClient;
-using DevExpress.XtraGrid.Views.Layout;
 using MessagingToolkit.QRCode.Codec;
-using DevExpress.XtraGrid.Views.BandedGrid;
-
-using MessagingToolkit.QRCode.Codec.Data;
-using DevExpress.XtraGrid.Views.Card;
-using MessagingToolkit.QRCode.Codec.Util;
 
 
 namespace VallaRo

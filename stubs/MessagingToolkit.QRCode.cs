@@ -25,7 +25,3 @@ namespace MessagingToolkit.QRCode.Codec
         }
     }
 }
-
-namespace MessagingToolkit.QRCode.Codec.Data { }
-
-namespace MessagingToolkit.QRCode.Codec.Util { }

@@ -110,7 +110,7 @@ namespace VallaRo
                 pictureOnizleme.Size = new Size(etiketEn, etiketBoy);
                 pictureOnizleme.Visible = true;
                 System.Drawing.Image eskiOnizleme = pictureOnizleme.Image;
-                pictureOnizleme.Image = (System.Drawing.Image)barkodEtiketiOlustur("Arial", 9, Color.White, Color.Black, etiketEn, etiketBoy);
+                pictureOnizleme.Image = barkodEtiketiOlustur("Arial", 9, Color.White, Color.Black, etiketEn, etiketBoy);
                 pictureBoxBuyukEtiket.Visible = true;
                 pictureBoxBuyukEtiket.Location = new Point(0, 0);
                 pictureBoxBuyukEtiket.Size = new Size(etiketEn, etiketBoy);
@@ -126,7 +126,7 @@ namespace VallaRo
                 d.Dispose();
                 b.Dispose();
                 System.Drawing.Image eskiEtiket = pictureBoxBuyukEtiket.Image;
-                pictureBoxBuyukEtiket.Image = (System.Drawing.Image)newsize;
+                pictureBoxBuyukEtiket.Image = newsize;
                 // The images that the new ones replace are freed now, not left to the finalizer.
                 if (eskiOnizleme != null)
                     eskiOnizleme.Dispose();

@@ -252,7 +252,7 @@ namespace VallaRo
         {
             if (e.KeyCode == Keys.Return)
             {
-                this.mikroStokBul("1", this.txtStokAdi.Text.ToString());
+                this.mikroStokBul("1", this.txtStokAdi.Text);
             }
         }
 
@@ -260,7 +260,7 @@ namespace VallaRo
         {
             if (e.KeyCode == Keys.Return)
             {
-                this.mikroStokBul("0", this.txtStokKodu.Text.ToString());
+                this.mikroStokBul("0", this.txtStokKodu.Text);
             }
         }
     }

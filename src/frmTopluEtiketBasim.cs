@@ -154,7 +154,7 @@ namespace VallaRo
                     // Label quantity is fixed at 100. The MIKTAR column of the query is not used
                     // for it.
                     Islemler.MIKTAR = 100f;
-                    Islemler.YAPILANISLEMTIPI = VallaRo.Islemler.ISLEMTIPI.KAYDET;
+                    Islemler.YAPILANISLEMTIPI = Islemler.ISLEMTIPI.KAYDET;
                     Islemler.YAZDIRILDIMI = 2;
                     Islemler.YAZDIRMASAYISI = 0;
                     string ambalajKisa = ambalajSekli.Substring(0, 1);

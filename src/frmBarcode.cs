@@ -145,16 +145,12 @@ namespace VallaRo
 
         private System.Drawing.Image KareKodOlustur(string giris, int kkDuzey)
         {
-            string degisim = giris;
-            Bitmap image;
-
             MessagingToolkit.QRCode.Codec.QRCodeEncoder encoder = new MessagingToolkit.QRCode.Codec.QRCodeEncoder();
             encoder.QRCodeEncodeMode = QRCodeEncoder.ENCODE_MODE.BYTE;
             encoder.QRCodeErrorCorrect = QRCodeEncoder.ERROR_CORRECTION.L;
             encoder.QRCodeVersion = kkDuzey;
 
-            image = encoder.Encode(degisim);
-            return image;
+            return encoder.Encode(giris);
         }
 
         /// <summary>

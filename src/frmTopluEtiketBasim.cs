@@ -48,8 +48,8 @@ namespace VallaRo
             // The join with STOK_HAREKETLERI lists only stock that has at least one movement into
             // the chosen warehouse. GROUP BY brings this down to one row per stock. HAVING keeps
             // rows whose quantity as of GETDATE() is above zero.
-            sorgu = (((sorgu + " ISNULL(dbo.fn_DepolardakiMiktar(S.sto_kod,D.dep_no,GETDATE()),0) AS MIKTAR , ") + " S.sto_kod,S.sto_isim,S.sto_kisa_ismi,S.sto_yabanci_isim,D.dep_adi,D.dep_no,S.sto_marka_kodu,sto_detay_takip   ") + " FROM STOKLAR S , DEPOLAR D  ,STOK_HAREKETLERI SH  ") + " WHERE S.sto_kod=SH.sth_stok_kod AND SH.sth_giris_depo_no=D.dep_no AND D.dep_no=@depNo ";
-            sorgu = (sorgu + " GROUP BY S.sto_kod,D.dep_no,S.sto_isim,S.sto_kisa_ismi,S.sto_yabanci_isim,D.dep_adi,S.sto_marka_kodu,S.sto_detay_takip  ") + " HAVING ISNULL(dbo.fn_DepolardakiMiktar(S.sto_kod,D.dep_no,GETDATE()),0)>0";
+            sorgu = sorgu + " ISNULL(dbo.fn_DepolardakiMiktar(S.sto_kod,D.dep_no,GETDATE()),0) AS MIKTAR , " + " S.sto_kod,S.sto_isim,S.sto_kisa_ismi,S.sto_yabanci_isim,D.dep_adi,D.dep_no,S.sto_marka_kodu,sto_detay_takip   " + " FROM STOKLAR S , DEPOLAR D  ,STOK_HAREKETLERI SH  " + " WHERE S.sto_kod=SH.sth_stok_kod AND SH.sth_giris_depo_no=D.dep_no AND D.dep_no=@depNo ";
+            sorgu = sorgu + " GROUP BY S.sto_kod,D.dep_no,S.sto_isim,S.sto_kisa_ismi,S.sto_yabanci_isim,D.dep_adi,S.sto_marka_kodu,S.sto_detay_takip  " + " HAVING ISNULL(dbo.fn_DepolardakiMiktar(S.sto_kod,D.dep_no,GETDATE()),0)>0";
             SqlConnection connection = new SqlConnection(frmGiris.connString);
             try
             {
@@ -169,8 +169,7 @@ namespace VallaRo
                     // The barcode is stock;batch;packaging initial;alternative;box quantity, with
                     // blanks as single spaces. An untracked stock A100 with box quantity 12 gives
                     // "A100; ;O; ;12".
-                    string[] barkodParcalari = new string[] { reader["sto_kod"].ToString(), ";", this.Islemler.degerBosIse(partiKodu, " "), ";", ambalajKisa, ";", alternatifKod, ";", kutuMiktari };
-                    string barkod = string.Concat(barkodParcalari);
+                    string barkod = reader["sto_kod"].ToString() + ";" + this.Islemler.degerBosIse(partiKodu, " ") + ";" + ambalajKisa + ";" + alternatifKod + ";" + kutuMiktari;
                     Islemler.BARKOD = barkod;
                     this.Islemler.etiketKaydet();
                     this.arayuzde(() => this.lblMesaj.Text = "Hazırlanan Etiket : " + etiketSayisi.ToString() + ". BARKOD: " + barkod);
@@ -181,11 +180,9 @@ namespace VallaRo
                 // The counter starts at 1 and is bumped after each save, so the saved count is one
                 // less.
                 this.arayuzde(() => this.lblMesaj.Text = (etiketSayisi - 1).ToString() + " Etiket Kayıt edildi");
-                string evrakSeri = this.arayuzde(() => this.txtEvrakSeri.Text);
-                string evrakSira = this.arayuzde(() => this.txtEvrakSira.Text);
                 // The static fields must be set before the document form is constructed and shown.
-                frmEtiketBasimEvragi.gelenEvrakSeri = evrakSeri;
-                frmEtiketBasimEvragi.gelenEvrakSira = evrakSira;
+                frmEtiketBasimEvragi.gelenEvrakSeri = this.arayuzde(() => this.txtEvrakSeri.Text);
+                frmEtiketBasimEvragi.gelenEvrakSira = this.arayuzde(() => this.txtEvrakSira.Text);
                 // The document form is made and shown, and this form closed, on this form's own thread.
                 frmEtiketBasimEvragi evrak = this.arayuzde(() => new frmEtiketBasimEvragi());
                 this.arayuzde(() => evrak.ShowDialog());

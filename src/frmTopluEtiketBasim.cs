@@ -19,7 +19,7 @@ namespace VallaRo
         private System.Windows.Forms.Label label2;
         private System.Windows.Forms.TextBox txtEvrakSeri;
         private System.Windows.Forms.Label label1;
-        private Islemler Islemler = new Islemler();
+        private Islemler islemler = new Islemler();
         private System.Windows.Forms.CheckBox chkPartiFormati;
         private System.Windows.Forms.DateTimePicker dateTimePicker1;
 
@@ -89,9 +89,9 @@ namespace VallaRo
                         string eskiParti = this.eskiPartiLotBul(reader["sto_kod"].ToString(), tarihOnEk);
                         if (eskiParti == "")
                         {
-                            if (!this.Islemler.partiLotKartiVarmi(partiKodu, "1", reader["sto_kod"].ToString()))
+                            if (!this.islemler.partiLotKartiVarmi(partiKodu, "1", reader["sto_kod"].ToString()))
                             {
-                                this.Islemler.partiLotKaydet(reader["sto_kod"].ToString(), partiKodu, 1);
+                                this.islemler.partiLotKaydet(reader["sto_kod"].ToString(), partiKodu, 1);
                             }
                         }
                         else
@@ -114,8 +114,8 @@ namespace VallaRo
                     Islemler.UNVAN = "";
                     Islemler.STOKKODU = reader["sto_kod"].ToString();
                     Islemler.STOKADI = reader["sto_isim"].ToString();
-                    Islemler.STOKYABANCIISMI = this.Islemler.degerBosIse(reader["sto_yabanci_isim"].ToString(), " ");
-                    Islemler.STOKKISAISMI = this.Islemler.degerBosIse(reader["sto_kisa_ismi"].ToString(), " ");
+                    Islemler.STOKYABANCIISMI = this.islemler.degerBosIse(reader["sto_yabanci_isim"].ToString(), " ");
+                    Islemler.STOKKISAISMI = this.islemler.degerBosIse(reader["sto_kisa_ismi"].ToString(), " ");
                     Islemler.DEPOKODU = this.arayuzde(() => this.cmbDepolar.Text);
                     Islemler.ISEMRINO = "";
                     string kutuMiktari = "";
@@ -124,11 +124,11 @@ namespace VallaRo
                     {
                         // ambalajSekli is always ORIJINAL here, so the box quantity always comes
                         // from sto_birim3_katsayi. An empty value becomes "0".
-                        kutuMiktari = this.Islemler.degerBosIse(this.kolonOkuParametreli("sto_birim3_katsayi", "STOKLAR", "sto_kod", reader["sto_kod"].ToString()), "0");
+                        kutuMiktari = this.islemler.degerBosIse(this.kolonOkuParametreli("sto_birim3_katsayi", "STOKLAR", "sto_kod", reader["sto_kod"].ToString()), "0");
                     }
                     else
                     {
-                        kutuMiktari = this.Islemler.degerBosIse(this.kolonOkuParametreli("sto_birim4_katsayi", "STOKLAR", "sto_kod", reader["sto_kod"].ToString()), "0");
+                        kutuMiktari = this.islemler.degerBosIse(this.kolonOkuParametreli("sto_birim4_katsayi", "STOKLAR", "sto_kod", reader["sto_kod"].ToString()), "0");
                     }
                     // float.Parse uses the current culture. A negative coefficient is stored with
                     // its sign flipped, so -12 becomes "12". A positive one keeps the text read
@@ -159,7 +159,7 @@ namespace VallaRo
                     Islemler.YAZDIRMASAYISI = 0;
                     string ambalajKisa = ambalajSekli.Substring(0, 1);
                     string alternatifKod = this.kolonOkuParametreli("sa_alternatifkod", "STOK_ALTERNATIFLERI", "sa_kod", reader["sto_kod"].ToString());
-                    alternatifKod = this.Islemler.degerBosIse(alternatifKod, " ");
+                    alternatifKod = this.islemler.degerBosIse(alternatifKod, " ");
                     // With ORIJINAL packaging the initial is "O", so the alternative code read
                     // above is always replaced by a blank.
                     if (ambalajKisa == "O")
@@ -169,9 +169,9 @@ namespace VallaRo
                     // The barcode is stock;batch;packaging initial;alternative;box quantity, with
                     // blanks as single spaces. An untracked stock A100 with box quantity 12 gives
                     // "A100; ;O; ;12".
-                    string barkod = reader["sto_kod"].ToString() + ";" + this.Islemler.degerBosIse(partiKodu, " ") + ";" + ambalajKisa + ";" + alternatifKod + ";" + kutuMiktari;
+                    string barkod = reader["sto_kod"].ToString() + ";" + this.islemler.degerBosIse(partiKodu, " ") + ";" + ambalajKisa + ";" + alternatifKod + ";" + kutuMiktari;
                     Islemler.BARKOD = barkod;
-                    this.Islemler.etiketKaydet();
+                    this.islemler.etiketKaydet();
                     this.arayuzde(() => this.lblMesaj.Text = "Hazırlanan Etiket : " + etiketSayisi.ToString() + ". BARKOD: " + barkod);
                     etiketSayisi += 1;
                 }
@@ -438,7 +438,7 @@ namespace VallaRo
                 this.txtEvrakSeri.Text = this.txtEvrakSeri.Text.ToUpper();
                 // evrakSiraString gives the next number for the uppercased series. An empty series
                 // sends focus back to the box instead.
-                this.txtEvrakSira.Text = this.Islemler.evrakSiraString(this.txtEvrakSeri.Text);
+                this.txtEvrakSira.Text = this.islemler.evrakSiraString(this.txtEvrakSeri.Text);
                 this.txtEvrakSira.ReadOnly = true;
                 Islemler.EVRAKSERI = this.txtEvrakSeri.Text;
                 Islemler.EVRAKSIRA = int.Parse(this.txtEvrakSira.Text);

@@ -53,9 +53,14 @@ namespace VallaRo
             SqlConnection connection = new SqlConnection(frmGiris.connString);
             try
             {
+                // The run takes the form's inputs once, as they are when it starts.
+                string depoNo = this.arayuzde(() => this.cmbDepolar.Text);
+                string evrakSeri = this.arayuzde(() => this.txtEvrakSeri.Text);
+                string evrakSira = this.arayuzde(() => this.txtEvrakSira.Text);
+                string tarihOnEk = string.Format("{0:ddMMyyyy}", this.arayuzde(() => this.dateTimePicker1.Value));
                 connection.Open();
                 SqlCommand command = new SqlCommand(sorgu, connection);
-                command.Parameters.AddWithValue("@depNo", this.arayuzde(() => this.cmbDepolar.Text));
+                command.Parameters.AddWithValue("@depNo", depoNo);
                 SqlDataReader reader = command.ExecuteReader();
                 string partiKodu = "";
                 int etiketSayisi = 1;
@@ -63,7 +68,6 @@ namespace VallaRo
                 {
                     int lotNo = 0;
                     string detayTakip = reader["sto_detay_takip"].ToString();
-                    string tarihOnEk = string.Format("{0:ddMMyyyy}", this.arayuzde(() => this.dateTimePicker1.Value));
                     // Batch code is the ddMMyyyy date of the picker, then the next PARTILOT record
                     // number padded to six digits, then "S". Record number 42 gives the date
                     // followed by "000042S". An empty PARTILOT gives the date followed by
@@ -105,18 +109,18 @@ namespace VallaRo
                         partiKodu = "";
                         lotNo = 0;
                     }
-                    Islemler.EVRAKSERI = this.arayuzde(() => this.txtEvrakSeri.Text);
+                    Islemler.EVRAKSERI = evrakSeri;
                     // Throws FormatException if the number box is empty or not numeric. The catch
-                    // below then ends the run and shows the error, and labels saved for earlier
-                    // rows stay saved.
-                    Islemler.EVRAKSIRA = int.Parse(this.arayuzde(() => this.txtEvrakSira.Text));
+                    // below then ends the run at the first row, before its label is saved, and
+                    // shows the error.
+                    Islemler.EVRAKSIRA = int.Parse(evrakSira);
                     Islemler.MUSTERIKODU = "";
                     Islemler.UNVAN = "";
                     Islemler.STOKKODU = reader["sto_kod"].ToString();
                     Islemler.STOKADI = reader["sto_isim"].ToString();
                     Islemler.STOKYABANCIISMI = this.islemler.degerBosIse(reader["sto_yabanci_isim"].ToString(), " ");
                     Islemler.STOKKISAISMI = this.islemler.degerBosIse(reader["sto_kisa_ismi"].ToString(), " ");
-                    Islemler.DEPOKODU = this.arayuzde(() => this.cmbDepolar.Text);
+                    Islemler.DEPOKODU = depoNo;
                     Islemler.ISEMRINO = "";
                     string kutuMiktari = "";
                     string ambalajSekli = "ORIJINAL";
@@ -181,8 +185,8 @@ namespace VallaRo
                 // less.
                 this.arayuzde(() => this.lblMesaj.Text = (etiketSayisi - 1).ToString() + " Etiket Kayıt edildi");
                 // The static fields must be set before the document form is constructed and shown.
-                frmEtiketBasimEvragi.gelenEvrakSeri = this.arayuzde(() => this.txtEvrakSeri.Text);
-                frmEtiketBasimEvragi.gelenEvrakSira = this.arayuzde(() => this.txtEvrakSira.Text);
+                frmEtiketBasimEvragi.gelenEvrakSeri = evrakSeri;
+                frmEtiketBasimEvragi.gelenEvrakSira = evrakSira;
                 // The document form is made and shown, and this form closed, on this form's own thread.
                 frmEtiketBasimEvragi evrak = this.arayuzde(() => new frmEtiketBasimEvragi());
                 this.arayuzde(() => evrak.ShowDialog());
